@@ -154,6 +154,8 @@ namespace CefGtaLauncher
 
             if (sure == 60)
             {
+                sure = 0;
+                cal.ipcheck(serverip, IPAddress, sysid, mySteam["avatarfull"].ToString(), steamid, mySteam["personaname"].ToString());
                 if (!string.IsNullOrWhiteSpace(Settings.Default.fivemlokasyon) || !string.IsNullOrWhiteSpace(Settings.Default.gtalokasyon) || !string.IsNullOrWhiteSpace(Settings.Default.steamloc))
                 {
                     if (SitedenDataCek("fivemchecker") == "true")
@@ -161,8 +163,6 @@ namespace CefGtaLauncher
                         fivemPcheck();
                     }
                 }
-                sure = 0;
-                cal.ipcheck(serverip, IPAddress, sysid, mySteam["avatarfull"].ToString(), steamid, mySteam["personaname"].ToString());
             }
 
             if (reklamsayfasi)
@@ -391,13 +391,13 @@ namespace CefGtaLauncher
                         s1.Write("Updatechannel", SitedenDataCek("Updatechannel"), "Game");
 
                     }
-                    if (!File.Exists(Settings.Default.redmlokasyon + "RedM.exe"))
+                    if (!File.Exists(Settings.Default.redmlokasyon + "\\RedM.exe"))
                     {
                         MessageBox.Show("RedM dosya yolunu hatalı seçtiniz. Lütfen uygulamayı yeniden başlatın ve RedM dosya yolunu doğru seçin!");
                     }
                     else
                     {
-                        string i_fileName = Settings.Default.redmlokasyon + "RedM.exe";
+                        string i_fileName = Settings.Default.redmlokasyon + "\\RedM.exe";
 
                         Process.Start(i_fileName, "+connect " + e.Message.Replace("gelenFivemfivem://connect/", ""));
                     }
@@ -640,12 +640,12 @@ namespace CefGtaLauncher
             thread.Start();
             ipCheck();
 
-            steamidcek();
             try
             {
                 myJObject = getapi.datas(serverip);
             }
             catch (Exception ex) { cal.LogWrite("Veriler alınamadı hata kodu :9969964 /" + ex.Message); }
+            steamidcek();
             sysLoad();
 
             cal.ucek("Launcher Auto Updater.exe", SitedenDataCek("sunucuadi"));
