@@ -19,8 +19,8 @@ csharp -e "Microsoft.Win32.Registry.SetValue(@\"HKEY_CURRENT_USER\\Software\\Val
 if [ ! -f "$WORLD/ipify.pem" ]; then
   openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj /CN=api.ipify.org -addext subjectAltName=DNS:api.ipify.org \
     -keyout "$WORLD/ipify.key" -out "$WORLD/ipify.pem" 2>/dev/null
-  cert-sync --user "$WORLD/ipify.pem" >/dev/null
 fi
+cert-sync --user "$WORLD/ipify.pem" >/dev/null
 export XDG_RUNTIME_DIR=$WORLD/run MONO_IOMAP=all
 export http_proxy=http://127.0.0.1:$LAUNCHERHOST_PORT https_proxy=http://127.0.0.1:$LAUNCHERHOST_PORT
 python3 "$stubs/launcherhost.py" "$stubs/launcherhost.json" "$WORLD/state.json" "$WORLD/ipify.pem" "$WORLD/ipify.key" "$LAUNCHERHOST_PORT" &
