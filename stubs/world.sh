@@ -20,6 +20,8 @@ if [ ! -f "$WORLD/ipify.pem" ]; then
   openssl req -x509 -newkey rsa:2048 -nodes -days 365 -subj /CN=api.ipify.org -addext subjectAltName=DNS:api.ipify.org \
     -keyout "$WORLD/ipify.key" -out "$WORLD/ipify.pem" 2>/dev/null
 fi
+# cert-sync --user makes the user store this one certificate; an older one of the same name must go first
+rm -rf "$HOME/.config/.mono/certs/Trust" "$HOME/.config/.mono/new-certs/Trust"
 cert-sync --user "$WORLD/ipify.pem" >/dev/null
 export XDG_RUNTIME_DIR=$WORLD/run MONO_IOMAP=all
 export http_proxy=http://127.0.0.1:$LAUNCHERHOST_PORT https_proxy=http://127.0.0.1:$LAUNCHERHOST_PORT
