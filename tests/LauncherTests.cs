@@ -90,7 +90,7 @@ namespace CefGtaLauncher.Tests
         static JToken Whitelisted => State["whitelist"].FirstOrDefault(e => (string)e["key"] == "YOUR_SERVER_KEY" && (string)e["ip"] == "127.0.0.1");
         static string Started => File.ReadAllText(World + "/started.log");
         static string Log => File.ReadAllText(Application.StartupPath + "/Logs/" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt");
-        static string Page => launcher.Class1.uriiii + "YOUR_SERVER_KEY&version=" + Get("version") + "&sysid=" + Get("sysid") + "&steamid=" + Get("steamhex");
+        static string Page => "http://launcherhost.example/sistemler/launchersystem/launcher/?key=YOUR_SERVER_KEY&version=" + Get("version") + "&sysid=" + Get("sysid") + "&steamid=" + Get("steamhex");
 
         [Test]
         public void Start_RefreshesServerJsonAndPicksItsLanguage()
@@ -136,7 +136,8 @@ namespace CefGtaLauncher.Tests
         public void Page_IsLoadedWithVersionSysidAndSteamIdAndReloadedByTheButton()
         {
             Running();
-            Assert.That(Browser.Address, Is.EqualTo(launcher.Class1.uriiii + "YOUR_SERVER_KEY&version=1.0.0.0&sysid=" + Get("sysid") + "&steamid=1100001025e4c2a"));
+            Assert.That(Browser.Address, Is.EqualTo(Page));
+            Assert.That(Page, Does.EndWith("&version=1.0.0.0&sysid=" + Get("sysid") + "&steamid=1100001025e4c2a"));
             int scripts = ScriptCount();
             form.Invoke((Action)(() => ((Button)Get("button1")).PerformClick()));
             Wait(() => ScriptCount() > scripts);
@@ -197,6 +198,8 @@ namespace CefGtaLauncher.Tests
         public void Connect_WritesCitizenFxIniAndStartsRedM()
         {
             Running();
+            File.WriteAllText(World + "/started.log", "");
+            File.WriteAllText(World + "/RedM/RedM.app/CitizenFX.ini", "[Game]\nSavedBuildNumber=1311\n");
             Browser.RaiseConsoleMessage("gelenFivemfivem://connect/127.0.0.1:30120");
             Wait(() => Started.Contains("RedM.exe +connect 127.0.0.1:30120"));
             var ini = File.ReadAllLines(World + "/RedM/RedM.app/CitizenFX.ini");
