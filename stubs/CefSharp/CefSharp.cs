@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace CefSharp
 {
-    public enum LogSeverity { Default, Verbose, Info, Warning, Error, Disable = 99 }
+    public enum LogSeverity { Default, Disable = 99 }
     public enum CefMenuCommand { NotFound = -1 }
     [Flags] public enum CefEventFlags { None = 0 }
     public enum CefFocusSource { FocusSourceNavigation, FocusSourceSystem }
@@ -38,11 +38,11 @@ namespace CefSharp
     }
 
     public interface IWebBrowser { string Address { get; } void Load(string url); }
-    public interface IBrowser { void StopLoad(); IFrame MainFrame { get; } }
+    public interface IBrowser { void StopLoad(); }
     public interface IFrame { void ExecuteJavaScriptAsync(string code, string scriptUrl = "about:blank", int startLine = 1); }
-    public interface IContextMenuParams { int XCoord { get; } int YCoord { get; } }
-    public interface IMenuModel { int Count { get; } bool Clear(); }
-    public interface IRunContextMenuCallback : IDisposable { void Cancel(); }
+    public interface IContextMenuParams { }
+    public interface IMenuModel { bool Clear(); }
+    public interface IRunContextMenuCallback : IDisposable { }
     public interface IDragData { }
     public interface IBeforeDownloadCallback : IDisposable { bool IsDisposed { get; } void Continue(string downloadPath, bool showDialog); }
     public interface IDownloadItemCallback : IDisposable { }
@@ -137,7 +137,6 @@ namespace CefSharp.WinForms
         public event EventHandler IsBrowserInitializedChanged;
 
         public IFrame GetMainFrame() => this;
-        IFrame IBrowser.MainFrame => this;
         public void StopLoad() { stopped = true; }
 
         public void Load(string url)
@@ -214,24 +213,20 @@ namespace CefSharp.WinForms
         {
             base.OnMouseUp(e);
             if (e.Button != MouseButtons.Right || MenuHandler == null) return;
-            contextMenuPoint = e.Location;
+            menuItems = 1;
             MenuHandler.OnBeforeContextMenu(this, this, this, this, this);
             if (!MenuHandler.RunContextMenu(this, this, this, this, this, null) && menuItems > 0)
                 new ContextMenu(new[] { new MenuItem("Reload", (s, a) => Load(Address)) }).Show(this, e.Location);
             MenuHandler.OnContextMenuDismissed(this, this, this);
         }
 
-        private Point contextMenuPoint;
-        private int menuItems = 1;
-        int IContextMenuParams.XCoord => contextMenuPoint.X;
-        int IContextMenuParams.YCoord => contextMenuPoint.Y;
-        int IMenuModel.Count => menuItems;
+        private int menuItems;
         bool IMenuModel.Clear() { menuItems = 0; return true; }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            e.Graphics.DrawString(title + "\n" + Address, Font, Brushes.White, 8, 8);
+            e.Graphics.DrawString(title + "\n" + Address, Font, Brushes.White, 8, 64);
         }
     }
 }
