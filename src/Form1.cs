@@ -8,6 +8,7 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -399,7 +400,9 @@ namespace CefGtaLauncher
                     {
                         string i_fileName = Settings.Default.redmlokasyon + "\\RedM.exe";
 
-                        Process.Start(i_fileName, "+connect " + e.Message.Replace("gelenFivemfivem://connect/", ""));
+                        // the address goes as one argument, quoted as a Windows command line is parsed
+                        string adres = Regex.Replace(Regex.Replace(e.Message.Replace("gelenFivemfivem://connect/", ""), @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1");
+                        Process.Start(i_fileName, "+connect \"" + adres + "\"");
                     }
                 }
                 else if (e.Message.Contains("refresh"))
@@ -558,6 +561,7 @@ namespace CefGtaLauncher
 
                     while (webClient.IsBusy)
                         await Task.Delay(1000);
+                    webClient.Dispose();
                 }
 
             }
@@ -706,7 +710,7 @@ namespace CefGtaLauncher
             Settings.Default.Save();
         }
 
-        private void ipCheck()
+        private async void ipCheck()
         {
             try
             {
@@ -720,6 +724,7 @@ namespace CefGtaLauncher
             catch (Exception)
             {
                 cal.LogWrite("Ip bilgisi alınamadı tekrar deneniyor...");
+                await Task.Delay(1000);
                 ipCheck();
             }
         }
@@ -830,7 +835,7 @@ namespace CefGtaLauncher
 
         private void button2_Click(object sender, EventArgs e)
         {
-            browser.Dispose();
+            Close();
 
         }
 
@@ -923,7 +928,7 @@ namespace CefGtaLauncher
             }
         }
 
-        private void steamidcek()
+        private async void steamidcek()
         {
             if (Settings.Default.steamloc == null)
             {
@@ -988,6 +993,7 @@ namespace CefGtaLauncher
                     }
                     else
                     {
+                        await Task.Delay(1000);
                         steamidcek();
                     }
 
@@ -1002,6 +1008,7 @@ namespace CefGtaLauncher
                     Settings.Default.steamimage = "";
                     Settings.Default.steamname = "";
                     Settings.Default.Save();
+                    await Task.Delay(1000);
                     steamidcek();
 
                 }

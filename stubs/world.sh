@@ -1,13 +1,13 @@
 # Stand-in world for the launcher, sourced by run.sh and .ci/run: lays out stand-in installs of Steam
 # (steam.exe), RedM (RedM.exe, RedM.app/CitizenFX.ini), RDR2 (RDR2.exe) and the launcher's updater, each a
-# script that records how it was started in $WORLD/started.log; a "cheatengine" process to be killed; their
-# registry values through Mono's registry; a TLS certificate for api.ipify.org trusted for Mono; then starts
-# stubs/launcherhost.py and exports the settings that point the launcher at it.
+# script that records how it was started, and with how many arguments, in $WORLD/started.log; a "cheatengine"
+# process to be killed; their registry values through Mono's registry; a TLS certificate for api.ipify.org
+# trusted for Mono; then starts stubs/launcherhost.py and exports the settings that point the launcher at it.
 # Usage: . stubs/world.sh LAUNCHER_DIR...
 stubs=$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)
 export WORLD=${WORLD:-$(dirname "$stubs")/world} LAUNCHERHOST_PORT=${LAUNCHERHOST_PORT:-8642}
 mkdir -p "$WORLD/RedM/RedM.app" "$WORLD/Steam" "$WORLD/RDR2" "$WORLD/run"
-recorder() { printf '#!/bin/sh\necho "%s $*" >> "%s/started.log"\n' "$(basename "$1")" "$WORLD" > "$1"; chmod +x "$1"; }
+recorder() { printf '#!/bin/sh\necho "%s $* ($# arguments)" >> "%s/started.log"\n' "$(basename "$1")" "$WORLD" > "$1"; chmod +x "$1"; }
 for exe in Steam/steam.exe RedM/RedM.exe RDR2/RDR2.exe; do recorder "$WORLD/$exe"; done
 for dir in "$@"; do mkdir -p "$dir"; recorder "$dir/Launcher Auto Updater.exe"; done
 [ -f "$WORLD/RedM/RedM.app/CitizenFX.ini" ] || printf '[Game]\nSavedBuildNumber=1311\n' > "$WORLD/RedM/RedM.app/CitizenFX.ini"

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -32,10 +33,11 @@ namespace CefGtaLauncher.Tests
             Form1 started = null;
             ui = new Thread(() =>
             {
-                // Mono posts every await continuation to one control made on the first UI thread; make it on this one.
+                // Mono posts every await continuation to one control made on the first UI thread; post to this one.
                 var invoker = new Control();
                 invoker.CreateControl();
-                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, invoker);
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SynchronizationContext.SetSynchronizationContext(new OwnThread(invoker));
                 var answering = new System.Windows.Forms.Timer { Interval = 200 };
                 answering.Tick += (s, e) =>
                 {
@@ -51,6 +53,15 @@ namespace CefGtaLauncher.Tests
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Wait(() => !ui.IsAlive || started != null && started.Text == "Frontier Roleplay", 30);
+        }
+
+        // Runs a launcher's continuations on its own thread, so that those of a closed one end with it.
+        class OwnThread : SynchronizationContext
+        {
+            readonly Control invoker;
+            public OwnThread(Control invoker) { this.invoker = invoker; }
+            public override void Post(SendOrPostCallback d, object state) => invoker.BeginInvoke(d, state);
+            public override void Send(SendOrPostCallback d, object state) => invoker.Invoke(d, state);
         }
 
         [OneTimeTearDown]
@@ -89,7 +100,15 @@ namespace CefGtaLauncher.Tests
         static JObject State => JObject.Parse(File.ReadAllText(World + "/state.json"));
         static JToken Whitelisted => State["whitelist"].FirstOrDefault(e => (string)e["key"] == "YOUR_SERVER_KEY" && (string)e["ip"] == "127.0.0.1");
         static string Started => File.ReadAllText(World + "/started.log");
-        static string Log => File.ReadAllText(Application.StartupPath + "/Logs/" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt");
+        static string Log
+        {
+            get
+            {
+                // shared for writing, so that the launcher can go on logging while a test reads
+                using (var log = new FileStream(Application.StartupPath + "/Logs/" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    return new StreamReader(log).ReadToEnd();
+            }
+        }
         static string Page => "http://launcherhost.example/sistemler/launchersystem/launcher/?key=YOUR_SERVER_KEY&version=" + Get("version") + "&sysid=" + Get("sysid") + "&steamid=" + Get("steamhex");
 
         [Test]
@@ -175,6 +194,36 @@ namespace CefGtaLauncher.Tests
         }
 
         [Test]
+        public void Identity_IsRetriedWithoutHoldingUpTheLauncherWhileIpifySteamOrDiscordDoNotAnswer()
+        {
+            var proxy = WebRequest.DefaultWebProxy;
+            string run = Environment.GetEnvironmentVariable("XDG_RUNTIME_DIR");
+            File.Delete(World + "/state.json");
+            WebRequest.DefaultWebProxy = new Refusing(proxy, "api.ipify.org", "steam.php");
+            Environment.SetEnvironmentVariable("XDG_RUNTIME_DIR", World);
+            try
+            {
+                try { Start(); }
+                finally { WebRequest.DefaultWebProxy = proxy; }
+                Wait(() => Settings.Default.steamname != "");
+                Assert.That(form.BeginInvoke((Action)(() => { })).AsyncWaitHandle.WaitOne(5000), Is.True, "the launcher answers while Discord does not");
+            }
+            finally { Environment.SetEnvironmentVariable("XDG_RUNTIME_DIR", run); }
+            Wait(() => File.Exists(World + "/state.json") && Whitelisted != null && State["players"].HasValues, 60);
+        }
+
+        // A network on which the given hosts or pages do not answer: their requests go to a closed port.
+        class Refusing : IWebProxy
+        {
+            readonly IWebProxy proxy;
+            readonly string[] refused;
+            public Refusing(IWebProxy proxy, params string[] refused) { this.proxy = proxy; this.refused = refused; }
+            public Uri GetProxy(Uri uri) => refused.Any(uri.AbsoluteUri.Contains) ? new Uri("http://127.0.0.1:1") : proxy.GetProxy(uri);
+            public bool IsBypassed(Uri uri) => false;
+            public ICredentials Credentials { get; set; }
+        }
+
+        [Test]
         public void ServerData_NamesTheWindowAndListsTheCheats()
         {
             Running();
@@ -201,9 +250,11 @@ namespace CefGtaLauncher.Tests
             File.WriteAllText(World + "/started.log", "");
             File.WriteAllText(World + "/RedM/RedM.app/CitizenFX.ini", "[Game]\nSavedBuildNumber=1311\n");
             Browser.RaiseConsoleMessage("gelenFivemfivem://connect/127.0.0.1:30120");
-            Wait(() => Started.Contains("RedM.exe +connect 127.0.0.1:30120"));
+            Wait(() => Started.Contains("RedM.exe +connect 127.0.0.1:30120 (2 arguments)"));
             var ini = File.ReadAllLines(World + "/RedM/RedM.app/CitizenFX.ini");
             Assert.That(ini, Is.EqualTo(new[] { "[Game]", "SavedBuildNumber=1491", "Updatechannel=production" }));
+            Browser.RaiseConsoleMessage("gelenFivemfivem://connect/127.0.0.1:30120 +exec other.cfg");
+            Wait(() => Started.Contains("RedM.exe +connect 127.0.0.1:30120 +exec other.cfg (2 arguments)"));
         }
 
         [Test]
@@ -282,7 +333,9 @@ namespace CefGtaLauncher.Tests
         [Test]
         public void EveryMinute_WithoutTheGameTheLauncherLeavesTheWhitelist()
         {
+            File.Delete(World + "/state.json");
             Start();
+            Wait(() => File.Exists(World + "/state.json") && State["players"].HasValues); // the player is saved: no retry is left
             form.Invoke((Action)(() => ((JObject)Get("myJObject"))["fivemchecker"] = "true"));
             int shown = boxes.Count;
             Set("sure", 59);
@@ -292,13 +345,13 @@ namespace CefGtaLauncher.Tests
         }
 
         [Test]
-        public void Exit_AskedNoStaysAskedYesLeavesTheWhitelist()
+        public void Exit_TheXButtonAskedNoStaysAskedYesLeavesTheWhitelist()
         {
             Start();
             answer = DialogResult.No;
-            form.Invoke((Action)form.Close);
+            form.Invoke((Action)(() => ((Button)Get("button2")).PerformClick()));
             Wait(() => boxes.LastOrDefault() == "Çıkış");
-            Assert.That(ui.IsAlive && Whitelisted != null, Is.True);
+            Assert.That(ui.IsAlive && Whitelisted != null && !Browser.IsDisposed, Is.True);
             answer = DialogResult.Yes;
             Browser.RaiseConsoleMessage("gelenkapatlauncherkapat");
             Wait(() => !ui.IsAlive);
