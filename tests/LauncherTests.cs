@@ -25,10 +25,12 @@ namespace CefGtaLauncher.Tests
         static DialogResult answer = DialogResult.Yes;
         static readonly List<string> boxes = new List<string>();
 
-        // Starts a new launcher on a UI thread of its own, as Program.Main does, answering its message boxes with `answer`.
-        static void Start(string apikey = "YOUR_API_KEY")
+        // Starts a new launcher on a UI thread of its own, as Program.Main does, answering its message boxes with `answer`;
+        // unless told not to, waits until the player is saved, when no retry of steamidcek is left to reload the page.
+        static void Start(string apikey = "YOUR_API_KEY", bool saved = true)
         {
             Stop();
+            File.Delete(World + "/state.json");
             File.WriteAllText("server.json", "{\"apikey\": \"" + apikey + "\"}");
             Form1 started = null;
             ui = new Thread(() =>
@@ -53,6 +55,7 @@ namespace CefGtaLauncher.Tests
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Wait(() => !ui.IsAlive || started != null && started.Text == "Frontier Roleplay", 30);
+            if (saved) Wait(() => !ui.IsAlive || File.Exists(World + "/state.json") && State["players"].HasValues, 30);
         }
 
         // Runs a launcher's continuations on its own thread, so that those of a closed one end with it.
@@ -198,12 +201,11 @@ namespace CefGtaLauncher.Tests
         {
             var proxy = WebRequest.DefaultWebProxy;
             string run = Environment.GetEnvironmentVariable("XDG_RUNTIME_DIR");
-            File.Delete(World + "/state.json");
             WebRequest.DefaultWebProxy = new Refusing(proxy, "api.ipify.org", "steam.php");
             Environment.SetEnvironmentVariable("XDG_RUNTIME_DIR", World);
             try
             {
-                try { Start(); }
+                try { Start(saved: false); }
                 finally { WebRequest.DefaultWebProxy = proxy; }
                 Wait(() => Settings.Default.steamname != "");
                 Assert.That(form.BeginInvoke((Action)(() => { })).AsyncWaitHandle.WaitOne(5000), Is.True, "the launcher answers while Discord does not");
@@ -333,9 +335,7 @@ namespace CefGtaLauncher.Tests
         [Test]
         public void EveryMinute_WithoutTheGameTheLauncherLeavesTheWhitelist()
         {
-            File.Delete(World + "/state.json");
             Start();
-            Wait(() => File.Exists(World + "/state.json") && State["players"].HasValues); // the player is saved: no retry is left
             form.Invoke((Action)(() => ((JObject)Get("myJObject"))["fivemchecker"] = "true"));
             int shown = boxes.Count;
             Set("sure", 59);
