@@ -627,7 +627,7 @@ namespace CefGtaLauncher
             button2.FlatAppearance.MouseDownBackColor = Color.FromArgb(0, 50, 0, 0);
 
 
-            Settings.Default.PropertyChanged += bibakalim;
+            Settings.Default.PropertyChanged += Settings_PropertyChanged;
             sysid = cal.getsysid();
             Control.CheckForIllegalCrossThreadCalls = false;
 
@@ -758,7 +758,7 @@ namespace CefGtaLauncher
 
         }
 
-        private void bibakalim(object sender, PropertyChangedEventArgs e)
+        private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "steamloc" || e.PropertyName == "fivemlokason" || e.PropertyName == "gtalokasyon")
             {
@@ -1044,7 +1044,7 @@ namespace CefGtaLauncher
             pic.ImageLocation = ikonlink.Trim();
         }
 
-        private void pictureBox1_LoadCompleted(object sender, AsyncCompletedEventArgs e)
+        private void icon_LoadCompleted(object sender, AsyncCompletedEventArgs e)
         {
             try
             {
@@ -1062,14 +1062,14 @@ namespace CefGtaLauncher
             }
         }
 
-        private void Panel2_MouseDown(object sender, MouseEventArgs e)
+        private void panel1_MouseDown(object sender, MouseEventArgs e)
         {
             mov = 1;
             movx = e.X;
             movy = e.Y;
         }
 
-        private void panel2_MouseMove(object sender, MouseEventArgs e)
+        private void panel1_MouseMove(object sender, MouseEventArgs e)
         {
             if (mov == 1)
             {
@@ -1077,7 +1077,7 @@ namespace CefGtaLauncher
             }
         }
 
-        private void panel2_MouseUp(object sender, MouseEventArgs e)
+        private void panel1_MouseUp(object sender, MouseEventArgs e)
         {
             mov = 0;
         }
@@ -1152,7 +1152,7 @@ namespace CefGtaLauncher
             resources.ApplyResources(this.icon, "icon");
             this.icon.Name = "icon";
             this.icon.TabStop = false;
-            this.icon.LoadCompleted += new System.ComponentModel.AsyncCompletedEventHandler(this.pictureBox1_LoadCompleted);
+            this.icon.LoadCompleted += new System.ComponentModel.AsyncCompletedEventHandler(this.icon_LoadCompleted);
             // 
             // bgimage
             // 
@@ -1168,10 +1168,10 @@ namespace CefGtaLauncher
             this.panel1.Controls.Add(this.button2);
             this.panel1.Cursor = System.Windows.Forms.Cursors.SizeAll;
             this.panel1.Name = "panel1";
-            this.panel1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Panel2_MouseDown);
+            this.panel1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.panel1_MouseDown);
             this.panel1.MouseHover += new System.EventHandler(this.panel1_MouseHover);
-            this.panel1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel2_MouseMove);
-            this.panel1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.panel2_MouseUp);
+            this.panel1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel1_MouseMove);
+            this.panel1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.panel1_MouseUp);
             // 
             // button2
             // 
