@@ -8,7 +8,7 @@ using CefSharp.WinForms;
 namespace CefGtaLauncher
 {
     // Lets the page take the focus whenever it asks.
-    public class fosuc : IFocusHandler
+    public class FocusHandler : IFocusHandler
     {
         public void OnGotFocus(IWebBrowser chromiumWebBrowser, IBrowser browser) { }
 

@@ -37,7 +37,7 @@ namespace CefGtaLauncher
         private string launchername;
         private string steamhex;
         private string serverip;
-        string[] fooArray;
+        string[] hackNames;
         string[] inendosya;
         string[] inenyer;
         string[] inendosyaname;
@@ -45,7 +45,7 @@ namespace CefGtaLauncher
         bool fivemPtrue = false;
         bool reklamsayfasi = false;
         bool cmdkill = false;
-        Icon i;
+        Icon serverIcon;
         private readonly launcher.Class1 cal = new launcher.Class1();
         private readonly launcher.Programs pro = new launcher.Programs();
         private readonly launcher.SteamBridge st = new launcher.SteamBridge();
@@ -78,9 +78,9 @@ namespace CefGtaLauncher
             {
                 try
                 {
-                    if (fooArray != null && fooArray.Count() > 0)
+                    if (hackNames != null && hackNames.Count() > 0)
                     {
-                        cal.arrykill(fooArray);
+                        cal.arraykill(hackNames);
                     }
                 }
                 catch (Exception ex)
@@ -176,7 +176,7 @@ namespace CefGtaLauncher
                 reklamsayfasi = false;
                 reklamsure = 0;
 
-                browser.Load(launcher.Class1.uriiii + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                 while (browser.IsLoading)
                 {
                     Task.Delay(1000);
@@ -284,7 +284,7 @@ namespace CefGtaLauncher
                 cal.LogWrite("Hata kodu :9969964 /" + EX.Message);
             }
 
-            browser = new ChromiumWebBrowser(launcher.Class1.uriiii + key + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex)
+            browser = new ChromiumWebBrowser(launcher.Class1.PageUri + key + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex)
             {
                 Dock = DockStyle.Fill
             };
@@ -294,7 +294,7 @@ namespace CefGtaLauncher
             browser.TitleChanged += browsertitle;
             browser.AddressChanged += adrescontroller;
             browser.ConsoleMessage += clikler;
-            browser.FocusHandler = new fosuc();
+            browser.FocusHandler = new FocusHandler();
             browser.DownloadHandler = new downloadHandlers();
             browser.MenuHandler = new MyCustomMenuHandler();
             browser.DragHandler = new DragDropHandler();
@@ -315,7 +315,7 @@ namespace CefGtaLauncher
             }
             else if (e.HttpStatusCode == 520 || e.HttpStatusCode == 522)
             {
-                browser.Load(launcher.Class1.uriiii + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                 while (browser.IsLoading)
                 {
                     Task.Delay(1000);
@@ -407,7 +407,7 @@ namespace CefGtaLauncher
                 }
                 else if (e.Message.Contains("refresh"))
                 {
-                    browser.Load(launcher.Class1.uriiii + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                    browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                     while (browser.IsLoading)
                     {
                         Task.Delay(1000);
@@ -483,7 +483,7 @@ namespace CefGtaLauncher
             {
                 e.Browser.StopLoad();
                 Process.Start(e.Address);
-                browser.Load(launcher.Class1.uriiii + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                 while (browser.IsLoading)
                 {
                     Task.Delay(1000);
@@ -639,7 +639,7 @@ namespace CefGtaLauncher
 
             //Görünümler Buradan başlıyor
             Tarayici(serverip);
-            Thread thread = new Thread(() => pro.BasicExample("YOUR_DISCORD_APP_ID"));
+            Thread thread = new Thread(() => pro.StartPresence("YOUR_DISCORD_APP_ID"));
             thread.IsBackground = true;
             thread.Start();
             ipCheck();
@@ -670,14 +670,14 @@ namespace CefGtaLauncher
                 if (!File.Exists(Settings.Default.redmlokasyon + @"\RedM.exe"))
                 {
                     Settings.Default.redmlokasyon = null;
-                    Settings.Default.redmlokasyon = cal.redemFolderCheck();
+                    Settings.Default.redmlokasyon = cal.redmFolderCheck();
                     return;
                 }
             }
             else
             {
 
-                Settings.Default.redmlokasyon = cal.redemFolderCheck();
+                Settings.Default.redmlokasyon = cal.redmFolderCheck();
             }
             if (Settings.Default.rdr2lokasyon != null)
             {
@@ -817,7 +817,7 @@ namespace CefGtaLauncher
                         if (!string.IsNullOrWhiteSpace(hackfol))
                         {
                         }
-                        fooArray = hackfol.Split(',');
+                        hackNames = hackfol.Split(',');
                     }
                     catch (Exception)
                     {
@@ -841,7 +841,7 @@ namespace CefGtaLauncher
 
         private void button1_Click(object sender, EventArgs e)
         {
-            browser.Load(launcher.Class1.uriiii + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+            browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
             while (browser.IsLoading)
             {
                 Task.Delay(1000);
@@ -969,7 +969,7 @@ namespace CefGtaLauncher
                     }
                     else
                     {
-                        browser.Load(launcher.Class1.uriiii + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                        browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                         while (browser.IsLoading)
                         {
                             Task.Delay(1000);
@@ -1051,10 +1051,10 @@ namespace CefGtaLauncher
 
                 Bitmap tmp = (Bitmap)icon.Image;
                 IntPtr Hicon = tmp.GetHicon();
-                i = Icon.FromHandle(Hicon);
-                Icon = i;
-                notifyIcon1.Icon = i;
-                i.Dispose();
+                serverIcon = Icon.FromHandle(Hicon);
+                Icon = serverIcon;
+                notifyIcon1.Icon = serverIcon;
+                serverIcon.Dispose();
             }
             catch (Exception)
             {

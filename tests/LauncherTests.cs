@@ -230,7 +230,7 @@ namespace CefGtaLauncher.Tests
         {
             Running();
             Assert.That(form.Text, Is.EqualTo("Frontier Roleplay"));
-            Assert.That((string[])Get("fooArray"), Is.EqualTo(new[] { "cheatengine", "injector" }));
+            Assert.That((string[])Get("hackNames"), Is.EqualTo(new[] { "cheatengine", "injector" }));
         }
 
         [Test]

@@ -12,7 +12,7 @@ namespace launcher
     public class Class1
     {
         public const string Backend = "http://launcherhost.example/sistemler/launchersystem/launcher/";
-        public static string uriiii = Backend + "?key=";
+        public static string PageUri = Backend + "?key=";
         private static readonly object logLock = new object();
 
         public void LogWrite(string message)
@@ -59,7 +59,7 @@ namespace launcher
             }
         }
 
-        public void arrykill(string[] names)
+        public void arraykill(string[] names)
         {
             foreach (string name in names)
             {
@@ -73,7 +73,7 @@ namespace launcher
 
         public void Fivemkapat()
         {
-            arrykill(new[] { "FiveM", "FiveM_GTAProcess" });
+            arraykill(new[] { "FiveM", "FiveM_GTAProcess" });
         }
 
         public void ucek(string updater, string serverName)
@@ -85,7 +85,7 @@ namespace launcher
             }
         }
 
-        public string redemFolderCheck() { return FolderCheck("RedM klasörünü seçin", "RedM.exe"); }
+        public string redmFolderCheck() { return FolderCheck("RedM klasörünü seçin", "RedM.exe"); }
 
         public string rdr2FolderCheck() { return FolderCheck("Red Dead Redemption 2 klasörünü seçin", "RDR2.exe"); }
 

@@ -8,7 +8,7 @@ namespace launcher
         public string discord_id = "";
         private DiscordRpcClient client;
 
-        public void BasicExample(string appId)
+        public void StartPresence(string appId)
         {
             client = new DiscordRpcClient(appId);
             client.OnReady += (sender, e) => discord_id = e.User.ID.ToString();
