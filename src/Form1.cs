@@ -117,10 +117,8 @@ namespace CefGtaLauncher
         {
             try
             {
-                DialogResult result = DialogResult.None;
-
                 cal.ipsil(serverip, IPAddress);
-                result = MessageBox.Show(changeLang("fivemCheckMessage"), changeLang("fivemCheckMessageTitle"), MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                MessageBox.Show(changeLang("fivemCheckMessage"), changeLang("fivemCheckMessageTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                 fivemPtrue = true;
                 Application.Exit();
@@ -347,7 +345,7 @@ namespace CefGtaLauncher
                 this.Invoke(new SendHandleMessageDelegate(SendHandleMessage));
             }
             else
-                SendMessage(this.Handle, 0xA1, 0x2, 0);
+                SendMessage(this.Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
         }
 
         private void clikler(object sender, ConsoleMessageEventArgs e)
@@ -788,8 +786,8 @@ namespace CefGtaLauncher
                 var launicon = SitedenDataCek("launchericon");
                 var launbg = SitedenDataCek("backgroundimage");
 
-                icondeis(launicon.ToString(), icon);
-                icondeis(launbg.ToString(), bgimage);
+                icondeis(launicon, icon);
+                icondeis(launbg, bgimage);
             }
             catch (Exception)
             {
@@ -808,7 +806,7 @@ namespace CefGtaLauncher
             try
             {
                 var hacks = SitedenDataCek("hacks");
-                string hackfol = hacks.ToString().Replace(".exe", "");
+                string hackfol = hacks.Replace(".exe", "");
                 if (hackfol != "")
                 {
 
@@ -956,8 +954,7 @@ namespace CefGtaLauncher
                         }
                     }
 
-                    var steamlong = long.Parse(steamid);
-                    steamhex = steamlong.ToString("x");
+                    steamhex = long.Parse(steamid).ToString("x");
 
                     Settings.Default.txtsteamid = steamid;
                     Settings.Default.steamimage = mySteam["avatarfull"].ToString();
@@ -1049,8 +1046,7 @@ namespace CefGtaLauncher
             try
             {
 
-                Bitmap tmp = (Bitmap)icon.Image;
-                IntPtr Hicon = tmp.GetHicon();
+                IntPtr Hicon = ((Bitmap)icon.Image).GetHicon();
                 serverIcon = Icon.FromHandle(Hicon);
                 Icon = serverIcon;
                 notifyIcon1.Icon = serverIcon;
