@@ -758,7 +758,7 @@ namespace CefGtaLauncher
 
         private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "steamloc" || e.PropertyName == "fivemlokason" || e.PropertyName == "gtalokasyon")
+            if (e.PropertyName == "steamloc" || e.PropertyName == "fivemlokasyon" || e.PropertyName == "gtalokasyon")
             {
 
                 if (SitedenDataCek("customlauncher") == "true")
