@@ -36,7 +36,7 @@ namespace CefGtaLauncher
         private string sysid;
         private string launchername;
         private string steamhex;
-        private string serverip;
+        private string serverKey;
         string[] hackNames;
         string[] inendosya;
         string[] inenyer;
@@ -52,7 +52,7 @@ namespace CefGtaLauncher
         private readonly launcher.getapidata getapi = new getapidata();
         private readonly launcher.steamdatas steamdatas = new steamdatas();
         private readonly launcher.setApiData dataGonder = new launcher.setApiData();
-        private JToken myJObject;
+        private JToken serverData;
         private JToken mySteam;
         private JToken langToken;
 
@@ -94,7 +94,7 @@ namespace CefGtaLauncher
 
         }
 
-        private string changeLang(string langs)
+        private string Translate(string langs)
         {
 
             try
@@ -117,8 +117,8 @@ namespace CefGtaLauncher
         {
             try
             {
-                cal.ipsil(serverip, IPAddress);
-                MessageBox.Show(changeLang("fivemCheckMessage"), changeLang("fivemCheckMessageTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                cal.ipsil(serverKey, IPAddress);
+                MessageBox.Show(Translate("fivemCheckMessage"), Translate("fivemCheckMessageTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                 fivemPtrue = true;
                 Application.Exit();
@@ -154,7 +154,7 @@ namespace CefGtaLauncher
             if (sure == 60)
             {
                 sure = 0;
-                cal.ipcheck(serverip, IPAddress, sysid, mySteam["avatarfull"].ToString(), steamid, mySteam["personaname"].ToString());
+                cal.ipcheck(serverKey, IPAddress, sysid, mySteam["avatarfull"].ToString(), steamid, mySteam["personaname"].ToString());
                 if (!string.IsNullOrWhiteSpace(Settings.Default.fivemlokasyon) || !string.IsNullOrWhiteSpace(Settings.Default.gtalokasyon) || !string.IsNullOrWhiteSpace(Settings.Default.steamloc))
                 {
                     if (SitedenDataCek("fivemchecker") == "true")
@@ -166,7 +166,7 @@ namespace CefGtaLauncher
 
             if (reklamsayfasi)
             {
-                this.Text = changeLang("adsFroward");
+                this.Text = Translate("adsFroward");
                 reklamsure = reklamsure + 1;
             }
             if (reklamsure == 5)
@@ -174,7 +174,7 @@ namespace CefGtaLauncher
                 reklamsayfasi = false;
                 reklamsure = 0;
 
-                browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                browser.Load(launcher.Class1.PageUri + serverKey + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                 while (browser.IsLoading)
                 {
                     Task.Delay(1000);
@@ -195,12 +195,12 @@ namespace CefGtaLauncher
                 browser.Dispose();
                 Show();
                 ShowInTaskbar = true;
-                Tarayici(serverip);
+                Tarayici(serverKey);
 
             }
             else
             {
-                notifyIcon1.ShowBalloonTip(100, changeLang("hiddennotifytitle"), changeLang("hiddennotify"), toolTip1.ToolTipIcon);
+                notifyIcon1.ShowBalloonTip(100, Translate("hiddennotifytitle"), Translate("hiddennotify"), toolTip1.ToolTipIcon);
                
                 try
                 {
@@ -233,7 +233,7 @@ namespace CefGtaLauncher
 
                 try
                 {
-                    result = MessageBox.Show(changeLang("exitMessage"), changeLang("exitMessageTitle"), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+                    result = MessageBox.Show(Translate("exitMessage"), Translate("exitMessageTitle"), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
                 }
                 catch (Exception ex)
                 {
@@ -243,7 +243,7 @@ namespace CefGtaLauncher
                 if (result == DialogResult.Yes)
                 {
 
-                    cal.ipsil(serverip, IPAddress);
+                    cal.ipsil(serverKey, IPAddress);
                     cal.Fivemkapat();
 
                 }
@@ -313,7 +313,7 @@ namespace CefGtaLauncher
             }
             else if (e.HttpStatusCode == 520 || e.HttpStatusCode == 522)
             {
-                browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                browser.Load(launcher.Class1.PageUri + serverKey + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                 while (browser.IsLoading)
                 {
                     Task.Delay(1000);
@@ -405,7 +405,7 @@ namespace CefGtaLauncher
                 }
                 else if (e.Message.Contains("refresh"))
                 {
-                    browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                    browser.Load(launcher.Class1.PageUri + serverKey + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                     while (browser.IsLoading)
                     {
                         Task.Delay(1000);
@@ -470,7 +470,7 @@ namespace CefGtaLauncher
 
             if (e.Address.Contains("fivem://"))
             {
-                Process.Start("fivem://connect/" + myJObject["serverip"]?.ToString());
+                Process.Start("fivem://connect/" + serverData["serverip"]?.ToString());
             }
             if (e.Address.Contains("saltmine"))
             {
@@ -481,7 +481,7 @@ namespace CefGtaLauncher
             {
                 e.Browser.StopLoad();
                 Process.Start(e.Address);
-                browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                browser.Load(launcher.Class1.PageUri + serverKey + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                 while (browser.IsLoading)
                 {
                     Task.Delay(1000);
@@ -579,7 +579,7 @@ namespace CefGtaLauncher
 
                     string json = r.ReadToEnd();
                     JToken jt = JToken.Parse(json);
-                    serverip = jt["ayarlar"][0]["apikey"].ToString();
+                    serverKey = jt["ayarlar"][0]["apikey"].ToString();
                     lang = jt["ayarlar"][0]["lang"].ToString();
 
                     if (lang.ToLower() == "tr")
@@ -607,7 +607,7 @@ namespace CefGtaLauncher
             catch (Exception ex)
             {
                 cal.LogWrite("Hata : " + ex.Message);
-                serverip = "YOUR_SERVER_KEY";
+                serverKey = "YOUR_SERVER_KEY";
             }
             try
             {
@@ -636,7 +636,7 @@ namespace CefGtaLauncher
 
 
             //Görünümler Buradan başlıyor
-            Tarayici(serverip);
+            Tarayici(serverKey);
             Thread thread = new Thread(() => pro.StartPresence("YOUR_DISCORD_APP_ID"));
             thread.IsBackground = true;
             thread.Start();
@@ -644,13 +644,13 @@ namespace CefGtaLauncher
 
             try
             {
-                myJObject = getapi.datas(serverip);
+                serverData = getapi.datas(serverKey);
             }
             catch (Exception ex) { cal.LogWrite("Veriler alınamadı hata kodu :9969964 /" + ex.Message); }
             steamidcek();
             sysLoad();
 
-            cal.ucek("Launcher Auto Updater.exe", SitedenDataCek("sunucuadi"));
+            cal.RunUpdater("Launcher Auto Updater.exe", SitedenDataCek("sunucuadi"));
             cal.Fivemkapat();
 
         }
@@ -775,7 +775,7 @@ namespace CefGtaLauncher
 
         private string SitedenDataCek(string id)
         {
-            return myJObject[id].ToString();
+            return serverData[id].ToString();
         }
 
         private void sysLoad()
@@ -839,7 +839,7 @@ namespace CefGtaLauncher
 
         private void button1_Click(object sender, EventArgs e)
         {
-            browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+            browser.Load(launcher.Class1.PageUri + serverKey + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
             while (browser.IsLoading)
             {
                 Task.Delay(1000);
@@ -881,7 +881,7 @@ namespace CefGtaLauncher
         {
             try
             {
-                string javaScript = dataGonder.datalariwordpressegonder(myJObject);
+                string javaScript = dataGonder.datalariwordpressegonder(serverData);
 
                 browser.GetMainFrame().ExecuteJavaScriptAsync(javaScript, "about:blank", 1);
                 notifyIcon1.Text = this.Text;
@@ -917,7 +917,7 @@ namespace CefGtaLauncher
                 }
                 try
                 {
-                    myJObject = getapi.datas(serverip);
+                    serverData = getapi.datas(serverKey);
                     sysLoad();
                 }
                 catch (Exception) { }
@@ -966,12 +966,12 @@ namespace CefGtaLauncher
                     }
                     else
                     {
-                        browser.Load(launcher.Class1.PageUri + serverip + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
+                        browser.Load(launcher.Class1.PageUri + serverKey + "&version=" + version + "&sysid=" + sysid + "&steamid=" + steamhex);
                         while (browser.IsLoading)
                         {
                             Task.Delay(1000);
                         }
-                        cal.ipcheck(serverip, IPAddress, sysid, mySteam["avatarfull"].ToString(), steamid, mySteam["personaname"].ToString());
+                        cal.ipcheck(serverKey, IPAddress, sysid, mySteam["avatarfull"].ToString(), steamid, mySteam["personaname"].ToString());
                         datalarıgonder();
                         if (SitedenDataCek("customlauncher") == "true")
                         {
@@ -986,7 +986,7 @@ namespace CefGtaLauncher
                     if (pro.discord_id != "")
                     {
                        
-                        steamdatas.savedatas(mySteam, IPAddress, steamid, serverip, pro.discord_id);
+                        steamdatas.savedatas(mySteam, IPAddress, steamid, serverKey, pro.discord_id);
                     }
                     else
                     {
@@ -1018,7 +1018,7 @@ namespace CefGtaLauncher
             if (string.IsNullOrWhiteSpace(Settings.Default.redmlokasyon) || string.IsNullOrWhiteSpace(Settings.Default.fivemlokasyon) || string.IsNullOrWhiteSpace(Settings.Default.gtalokasyon) || string.IsNullOrWhiteSpace(Settings.Default.steamloc))
             {
 
-                notifyIcon1.ShowBalloonTip(100, changeLang("searchFilesTitleNotify"), changeLang("searchFilesNotify"), toolTip1.ToolTipIcon);
+                notifyIcon1.ShowBalloonTip(100, Translate("searchFilesTitleNotify"), Translate("searchFilesNotify"), toolTip1.ToolTipIcon);
                 try
                 {
                 }

@@ -16,7 +16,7 @@ using NUnit.Framework;
 
 namespace CefGtaLauncher.Tests
 {
-    // Each job of the launcher, through Form1 as Program.Main runs it, against the stand-ins of stubs/.
+    // Each task of the launcher, through Form1 as Program.Main runs it, against the stand-ins of stubs/.
     public class LauncherTests
     {
         static readonly string World = Environment.GetEnvironmentVariable("WORLD");
@@ -120,8 +120,8 @@ namespace CefGtaLauncher.Tests
             Running();
             Assert.That((string)JObject.Parse(File.ReadAllText("server.json"))["ayarlar"][0]["apikey"], Is.EqualTo("YOUR_SERVER_KEY"));
             Assert.That(File.ReadAllText("../server.json"), Does.Contain("langtr"));
-            Assert.That(Get("serverip"), Is.EqualTo("YOUR_SERVER_KEY"));
-            Assert.That(Call("changeLang", "exitMessageTitle"), Is.EqualTo("Çıkış"));
+            Assert.That(Get("serverKey"), Is.EqualTo("YOUR_SERVER_KEY"));
+            Assert.That(Call("Translate", "exitMessageTitle"), Is.EqualTo("Çıkış"));
             Assert.That(Log, Does.Contain("Launcher başlatıldı."));
         }
 
@@ -139,7 +139,7 @@ namespace CefGtaLauncher.Tests
         public void ChangeLang_FallsBackForAMissingText()
         {
             Running();
-            Assert.That(Call("changeLang", "noSuchText"), Is.EqualTo("annon translate"));
+            Assert.That(Call("Translate", "noSuchText"), Is.EqualTo("annon translate"));
         }
 
         [Test]
@@ -336,7 +336,7 @@ namespace CefGtaLauncher.Tests
         public void EveryMinute_WithoutTheGameTheLauncherLeavesTheWhitelist()
         {
             Start();
-            form.Invoke((Action)(() => ((JObject)Get("myJObject"))["fivemchecker"] = "true"));
+            form.Invoke((Action)(() => ((JObject)Get("serverData"))["fivemchecker"] = "true"));
             int shown = boxes.Count;
             Set("sure", 59);
             Wait(() => !ui.IsAlive);

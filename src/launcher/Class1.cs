@@ -76,7 +76,7 @@ namespace launcher
             arraykill(new[] { "FiveM", "FiveM_GTAProcess" });
         }
 
-        public void ucek(string updater, string serverName)
+        public void RunUpdater(string updater, string serverName)
         {
             string path = Path.Combine(Application.StartupPath, updater);
             if (File.Exists(path))
