@@ -19,7 +19,6 @@ using launcher;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CefGtaLauncher;
 using Timer = System.Windows.Forms.Timer;
 using Panel = System.Windows.Forms.Panel;
 
