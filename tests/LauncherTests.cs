@@ -136,7 +136,7 @@ namespace CefGtaLauncher.Tests
         }
 
         [Test]
-        public void ChangeLang_FallsBackForAMissingText()
+        public void Translate_FallsBackForAMissingText()
         {
             Running();
             Assert.That(Call("Translate", "noSuchText"), Is.EqualTo("annon translate"));
